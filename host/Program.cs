@@ -84,6 +84,9 @@ static class Program
             case "show":
                 Show(c.Length > 1 ? Find(c[1]).transform : null);
                 return;
+            case "pos":
+                foreach (string p in c.Skip(1)) { var g = GameObject.Find(p); Console.WriteLine(p + " " + (g == null ? "none" : g.transform.position + " active" + g.activeInHierarchy + " v=" + g.GetComponent<Rigidbody>()?.velocity)); }
+                return;
             case "quit":
                 Engine.Quitting = true;
                 return;

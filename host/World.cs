@@ -117,7 +117,7 @@ public static class World
             new Level(2, 1, "Level02", 0, 0, 2, 2, "Bowling_03", "Scene01", ""),
             new Level(3, 1, "Level03", 0, 0, 2, 3, "Bowling_04", "Scene01", ""),
         });
-        N("PlayerManager", typeof(PlayerManager)).S<PlayerManager>(p => { p.PlayTypes = new[] { PlayerType.Human }; p.TurnNumber = 10; });
+        if (mode == GameMode.Versus) N("PlayerManager", typeof(PlayerManager)).S<PlayerManager>(p => { p.PlayTypes = new[] { PlayerType.Human }; p.TurnNumber = 10; });
         GameObject ball = At(N("Ball", typeof(Rigidbody), typeof(ConstantForce), typeof(SphereCollider), typeof(BallControl)), 0, 0.11f, 0);
         Tag(ball, "Ball"); Layer(ball, "Ball"); ball.S<Rigidbody>(r => r.mass = 7).S<SphereCollider>(c => c.radius = 0.11f);
         N("GSM", typeof(GSM), typeof(OperationManager), typeof(AIPlayer)).S<GSM>(g => g.Mode = mode).S<OperationManager>(o => o.Skin = new GUISkin());

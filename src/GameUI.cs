@@ -377,9 +377,9 @@ public class GameUI {
                     SetSprite(sign, SignThrid);
                 }
             }
-            // A finished frame with total 0 is left open and keeps refreshing, so an all-gutter
-            // frame never shows a total.
-            if (turn.isFinish && turn.Total > 0) {
+            // The total is drawn once Turn has worked it out; -1 means not yet, and 0 is a real
+            // total (an all-gutter frame).
+            if (turn.isFinish && turn.Total >= 0) {
                 SetNumber(Total, turn.Total);
                 isFin = true;
             }

@@ -18,6 +18,7 @@ public class MainUI : MonoBehaviour {
         new ReportVersusUI(mTran.Find("Report") , this);
         MenuWinUI=new MenuWinUI(mTran);
         HelpUI=new HelpUI(mTran.Find("Help"));
+        DebugUI = new DebugUI(mTran.Find("Debug"));
 
 		PhoneListener.PauseEvent+=delegate {
 			MenuWinUI.Pause();
@@ -27,5 +28,6 @@ public class MainUI : MonoBehaviour {
     void  Update (){
         GameUI.ShowUI();
         HelpUI.ShowUI();
+        DebugUI.ShowUI();
     }
 }

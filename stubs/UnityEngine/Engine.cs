@@ -89,8 +89,10 @@ namespace UnityEngine
                 object result = m.Invoke(mb, m.GetParameters().Length == 1 ? new[] { arg } : null);
                 if (result is IEnumerator e) StartRoutine(mb, e);
             }
-            catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+            catch (TargetInvocationException e) { LogException(e.InnerException); }
         }
+        /// <summary>As Unity's console does: the exception is printed and the frame goes on.</summary>
+        internal static void LogException(Exception e) => Console.WriteLine("EXCEPTION " + e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
         static bool Live(MonoBehaviour mb) => !mb.destroyed && mb.gameObject.activeInHierarchy;
         static void Each(string message)
         {
@@ -118,7 +120,10 @@ namespace UnityEngine
             while (r.stack.Count > 0)
             {
                 IEnumerator top = r.stack.Peek();
-                if (!top.MoveNext()) { r.stack.Pop(); continue; }
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e) { LogException(e); break; }
+                if (!more) { r.stack.Pop(); continue; }
                 object y = top.Current;
                 if (y is IEnumerator nested) { r.stack.Push(nested); continue; }
                 if (y is WaitForSeconds w) r.until = Time.time + w.seconds;
