@@ -84,9 +84,6 @@ static class Program
             case "show":
                 Show(c.Length > 1 ? Find(c[1]).transform : null);
                 return;
-            case "pos":
-                foreach (string p in c.Skip(1)) { var g = GameObject.Find(p); Console.WriteLine(p + " " + (g == null ? "none" : g.transform.position + " active" + g.activeInHierarchy + " v=" + g.GetComponent<Rigidbody>()?.velocity)); }
-                return;
             case "quit":
                 Engine.Quitting = true;
                 return;
@@ -125,10 +122,11 @@ static class Program
         if (!t.gameObject.activeInHierarchy) return;
         string info = "";
         if (t.GetComponent<UILabel>() is UILabel label) info += " label=\"" + label.text + "\"";
-        if (t.GetComponent<UISprite>() is UISprite sprite && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName) && t.parent?.GetComponent<NumberAtlas>() == null) info += " sprite=" + sprite.spriteName;
-        if (t.GetComponent<NumberAtlas>() is NumberAtlas number) info += " number=" + number.Number;
+        if (t.GetComponent<UISprite>() is UISprite sprite && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName)) info += " sprite=" + sprite.spriteName;
+        NumberAtlas number = t.GetComponent<NumberAtlas>();
+        if (number != null) info = " number=" + number.Number;
         if (t.GetComponent<UIEventListener>() is UIEventListener listener && listener.onClick != null) info += " [click]";
-        if (info.Length > 0) Console.WriteLine(path + info);
-        for (int i = 0; i < t.childCount; i++) Show(t.GetChild(i), path + "/" + t.GetChild(i).name);
+        if (info.Length > 0 || t.childCount == 0) Console.WriteLine(path + info);
+        for (int i = 0; number == null && i < t.childCount; i++) Show(t.GetChild(i), path + "/" + t.GetChild(i).name);
     }
 }
