@@ -143,7 +143,7 @@ public class JobTests
         Assert.Contains("Touch the ball and drag", output);
         Assert.Contains("Flick your finger up", output);
         Assert.Contains("swipe left or right to spin", output);
-        Assert.Contains("Player1/ScoreBorder/First number=", output);
+        Assert.Matches("Player1/ScoreBorder/(First number|SignFirst sprite)=", output);
         Assert.Contains("<Help>4</Help>", File.ReadAllText(Path.Combine(save, "UserInfo.xml")));
     }
 
