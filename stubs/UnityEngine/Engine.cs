@@ -149,12 +149,10 @@ namespace UnityEngine
             {
                 AsyncOperation op = Pending; Pending = null;
                 LoadScene(op.scene);
-                op.isDone = true;
             }
             Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.realtimeSinceStartup += dt;
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (!mb.started && mb.awoken && mb.enabled && Live(mb)) { mb.started = true; Call(mb, "Start", null); }
             behaviours.RemoveAll(b => b.destroyed);
@@ -173,11 +171,10 @@ namespace UnityEngine
             {
                 if (!Object.Alive(i.owner)) { Invokes.Remove(i); continue; }
                 if (Time.time < i.next || !Live(i.owner)) continue;
-                if (i.rate < 0) Invokes.Remove(i); else i.next += Math.Max(i.rate, 1e-4f);
+                i.next += Math.Max(i.rate, 1e-4f);
                 Call(i.owner, i.method, null);
             }
             RunRoutines(false);
-            Each("LateUpdate");
             GUI.Begin();
             Each("OnGUI");
             GUI.End();
@@ -246,7 +243,6 @@ namespace UnityEngine
     {
         internal int scene;
         public bool allowSceneActivation = true;
-        public bool isDone { get; internal set; }
     }
 
     public static class Application
@@ -274,7 +270,6 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float realtimeSinceStartup { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1;
     }
@@ -292,7 +287,6 @@ namespace UnityEngine
             held[button] = pressed;
         }
         public static void SetKeyDown(KeyCode key) => keys.Add(key);
-        public static bool GetMouseButton(int button) => held[button];
         public static bool GetMouseButtonDown(int button) => down[button];
         public static bool GetMouseButtonUp(int button) => up[button];
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
@@ -313,8 +307,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
-        public static void LogError(object message) => Console.WriteLine("Error: " + message);
     }
 
     /// <summary>Assets the host registers, and TextAssets read from the Resources folder next to the game.</summary>
@@ -339,6 +331,6 @@ namespace UnityEngine
         public static T[] LoadAll<T>(string folder) where T : Object =>
             assets.Where(a => a.Key.StartsWith(folder + "/") && a.Key.IndexOf('/', folder.Length + 1) < 0 && a.Value is T)
                 .OrderBy(a => a.Value.name, StringComparer.Ordinal).Select(a => (T)a.Value).ToArray();
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true };
+        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
     }
 }

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public enum Space { World, Self }
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-    public enum KeyCode { None, Escape, Space, Return, F1, F2, F3, F4 }
+    public enum KeyCode { None, Escape, F1, F2 }
 
     public struct Vector2
     {
@@ -14,8 +14,6 @@ namespace UnityEngine
         public static Vector2 zero => new Vector2(0, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public override string ToString() => $"({x:F1}, {y:F1})";
     }
 
@@ -27,9 +25,7 @@ namespace UnityEngine
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 up => new Vector3(0, 1, 0);
-        public static Vector3 down => new Vector3(0, -1, 0);
         public static Vector3 forward => new Vector3(0, 0, 1);
-        public static Vector3 back => new Vector3(0, 0, -1);
         public static Vector3 right => new Vector3(1, 0, 0);
         public static Vector3 left => new Vector3(-1, 0, 0);
         public float sqrMagnitude => x * x + y * y + z * z;
@@ -50,11 +46,6 @@ namespace UnityEngine
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-        public static Vector3 MoveTowards(Vector3 a, Vector3 b, float d)
-        {
-            Vector3 v = b - a; float m = v.magnitude;
-            return m <= d || m == 0 ? b : a + v / m * d;
-        }
         public static float Angle(Vector3 a, Vector3 b)
         {
             float d = (float)Math.Sqrt(a.sqrMagnitude * b.sqrMagnitude);
@@ -117,7 +108,6 @@ namespace UnityEngine
         public float r, g, b, a;
         public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color white => new Color(1, 1, 1);
-        public static Color black => new Color(0, 0, 0);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f);
         public static Color red => new Color(1, 0, 0);
         public static Color Lerp(Color x, Color y, float t)
@@ -151,8 +141,7 @@ namespace UnityEngine
     /// <summary>Seeded the same at every start, so a run can be repeated.</summary>
     public static class Random
     {
-        static System.Random rnd = new System.Random(1);
-        public static void InitState(int seed) { rnd = new System.Random(seed); }
+        static readonly System.Random rnd = new System.Random(1);
         public static int Range(int min, int max) => max <= min ? min : rnd.Next(min, max);
         public static float Range(float min, float max) => min + (float)rnd.NextDouble() * (max - min);
     }

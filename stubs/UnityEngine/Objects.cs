@@ -21,7 +21,6 @@ namespace UnityEngine
         public override string ToString() => name;
 
         public static Object Instantiate(Object original) => original is GameObject go ? Engine.Clone(go) : throw new ArgumentException("The Object you want to instantiate is null or not a GameObject.");
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             GameObject go = (GameObject)Instantiate(original);
@@ -90,8 +89,6 @@ namespace UnityEngine
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.Find(c => type.IsInstanceOfType(c) && !c.destroyed);
         public T[] GetComponents<T>() { var l = new List<T>(); foreach (Component c in components) if (c is T t) l.Add(t); return l.ToArray(); }
-        public T GetComponentInChildren<T>() => transform.GetComponentInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);
 
         /// <summary>Calls the method on every MonoBehaviour of this object, whatever its access level.</summary>
         public void SendMessage(string methodName, object value = null)
@@ -124,7 +121,6 @@ namespace UnityEngine
         public bool CompareTag(string t) => gameObject.CompareTag(t);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
-        public T GetComponentInChildren<T>() { T[] all = GetComponentsInChildren<T>(); return all.Length > 0 ? all[0] : default; }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();
@@ -140,7 +136,7 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform _parent;
         internal readonly List<Transform> children = new List<Transform>();
@@ -161,7 +157,6 @@ namespace UnityEngine
         }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         /// <summary>Finds a child by name or by a path such as "a/b/c", inactive children included.</summary>
         public Transform Find(string path)
@@ -197,8 +192,6 @@ namespace UnityEngine
             get => _parent == null ? localRotation : _parent.rotation * localRotation;
             set => localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
@@ -219,10 +212,7 @@ namespace UnityEngine
         internal int order;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartRoutine(this, routine);
-        public void StopAllCoroutines() => Engine.Routines.RemoveAll(r => r.owner == this);
-        public void Invoke(string methodName, float time) => Engine.Invokes.Add(new Engine.Invoker { owner = this, method = methodName, next = Time.time + time, rate = -1 });
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.Invokes.Add(new Engine.Invoker { owner = this, method = methodName, next = Time.time + time, rate = repeatRate });
-        public void CancelInvoke() => Engine.Invokes.RemoveAll(i => i.owner == this);
     }
 
     public class ScriptableObject : Object { }
@@ -264,12 +254,10 @@ namespace UnityEngine
     public class Material : Object
     {
         public Vector2 mainTextureOffset;
-        public Color color = Color.white;
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         public Material() { }
-        public Material(Material source) { name = source.name; mainTextureOffset = source.mainTextureOffset; color = source.color; }
+        public Material(Material source) { name = source.name; mainTextureOffset = source.mainTextureOffset; }
         public void SetColor(string propertyName, Color value) => colors[propertyName] = value;
-        public Color GetColor(string propertyName) => colors.TryGetValue(propertyName, out Color c) ? c : Color.white;
     }
 
     /// <summary>Holds materials; draws nothing.</summary>

@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         public Vector3 velocity, angularVelocity;
         public float mass = 1, drag, angularDrag = 0.05f;
-        public bool isKinematic, useGravity = true;
+        public bool isKinematic;
         public const float maxAngularVelocity = 7;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => velocity += Change(force, mode, mass);
@@ -58,7 +58,7 @@ namespace UnityEngine
 
     public struct ContactPoint
     {
-        public Vector3 point, normal;
+        public Vector3 point;
     }
 
     public class Collision
@@ -67,8 +67,6 @@ namespace UnityEngine
         public ContactPoint[] contacts;
         public Collider collider;
         public Transform transform => collider.transform;
-        public GameObject gameObject => collider.gameObject;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
     }
 
     public static class Physics
@@ -170,8 +168,8 @@ namespace UnityEngine
                 if (Dynamic(ra)) Push(ra, -n * (j * inverseA));
                 if (Dynamic(rb)) Push(rb, n * (j * inverseB));
             }
-            a.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = b, relativeVelocity = relative, contacts = new[] { new ContactPoint { point = point, normal = -n } } });
-            b.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = a, relativeVelocity = relative, contacts = new[] { new ContactPoint { point = point, normal = n } } });
+            a.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = b, relativeVelocity = relative, contacts = new[] { new ContactPoint { point = point } } });
+            b.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = a, relativeVelocity = relative, contacts = new[] { new ContactPoint { point = point } } });
         }
 
         static void Push(Rigidbody body, Vector3 change)
