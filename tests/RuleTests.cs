@@ -80,6 +80,27 @@ public class RuleTests
     }
 
     [Fact]
+    public void ScoreCellDrawsAnAllGutterFramesTotal()
+    {
+        var cell = new GameObject("ScoreBorder");
+        cell.AddComponent<UISprite>().spriteName = "ScoreBorder";
+        foreach (string name in new[] { "First", "Second", "Total", "SignFirst", "SignSecond" })
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(cell.transform, false);
+            if (name.StartsWith("Sign")) child.AddComponent<UISprite>(); else child.AddComponent<NumberAtlas>();
+            child.SetActive(false);
+        }
+        Turn[] t = Roll(10, 0, 0);
+        var ui = new GameUI.ScoreCell(cell.transform);
+        ui.ShowUI(t[0]);
+        Transform total = cell.transform.Find("Total");
+        Assert.True(total.gameObject.activeSelf);
+        Assert.Equal(0, total.GetComponent<NumberAtlas>().Number);
+        Assert.Equal("sign_miss", cell.transform.Find("SignSecond").GetComponent<UISprite>().spriteName);
+    }
+
+    [Fact]
     public void HitSignBecomesTenPins()
     {
         var oper = new Operation(1);
