@@ -94,11 +94,22 @@ static class Program
         Frame();
     }
 
+    /// <summary>The active object at the path; where siblings share a name, the active one is taken.</summary>
     static GameObject Find(string path)
     {
-        GameObject go = GameObject.Find(path);
-        if (go == null) throw new ArgumentException("no active object " + path);
-        return go;
+        string[] names = path.Split('/');
+        Transform found = Engine.Roots.Select(r => Find(r.transform, names, 0)).FirstOrDefault(t => t != null);
+        if (found == null) throw new ArgumentException("no active object " + path);
+        return found.gameObject;
+    }
+
+    static Transform Find(Transform t, string[] names, int i)
+    {
+        if (t.name != names[i] || !t.gameObject.activeInHierarchy) return null;
+        if (i == names.Length - 1) return t;
+        for (int c = 0; c < t.childCount; c++)
+            if (Find(t.GetChild(c), names, i + 1) is Transform found) return found;
+        return null;
     }
 
     static void Call(GameObject go, string component, string method, string[] args)
