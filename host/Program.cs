@@ -97,7 +97,7 @@ static class Program
     /// <summary>The active object at the path; where siblings share a name, the active one is taken.</summary>
     static GameObject Find(string path)
     {
-        string[] names = path.Split('/');
+        string[] names = path.Split('/', StringSplitOptions.RemoveEmptyEntries);
         Transform found = Engine.Roots.Select(r => Find(r.transform, names, 0)).FirstOrDefault(t => t != null);
         if (found == null) throw new ArgumentException("no active object " + path);
         return found.gameObject;
