@@ -21,7 +21,7 @@ public class JobTests
         string output = Run(HostRun.Save(HostRun.Trained), ToVersus,
             C("click " + Versus + "SceneView/SceneList/Center/scene_0/Turn/Turn2", "click " + Versus + "Btn_Start", "wait 1"),
             Enumerable.Repeat(C(Throw, "wait 12"), 6).SelectMany(c => c).ToArray(), C("show UI/Main"));
-        int score = Number(output, "ScoreBorderLast/Total");
+        int score = Number(output, "ScoreBorderLast(Clone)/Total");
         Assert.Equal(score, Number(output, "Report/Board/Versus/One/Num"));
         Assert.Equal(score / 10, Number(output, "Report/Board/Versus/Gold/Num"));
         Assert.InRange(score, 1, 90);
@@ -37,9 +37,9 @@ public class JobTests
               "click " + Versus + "Btn_Start", "click " + Versus + "AISetting/Crazy", "click " + Versus + "AISetting/Yes", "wait 1",
               "show UI/Main/ScoreBoard/PlayerName2", "show UI/Main/ScoreBoard/Board/Numbers"));
         Assert.Contains("2P/2P\n", output);
-        Assert.Contains("VersusMenu/1P/Ball/Bowling_02\n", output);
+        Assert.Contains("VersusMenu/1P/Ball/Bowling_02(Clone)\n", output);
         Assert.Contains("VersusMenu/2P/Com\n", output);
-        Assert.Contains("VersusMenu/2P/Ball/Bowling_01\n", output);
+        Assert.Contains("VersusMenu/2P/Ball/Bowling_01(Clone)\n", output);
         string turns = output.Substring(output.IndexOf("> show " + Versus + "SceneView"));
         Assert.Contains("scene_0/Turn/Turn1/Circle", turns);
         Assert.DoesNotContain("scene_0/Turn/Turn0/Circle", turns);
@@ -55,7 +55,7 @@ public class JobTests
               Throw, "wait 12", Throw, "wait 12", "show UI/Main/HUD", "wait 24", "show UI/Main/ScoreBoard/Board/Player2"));
         Assert.Contains("HUD/Dialog/Bubble/COM", output);
         Assert.Matches(@"AI:Operate > ID:\d+ Grade", output);
-        Assert.Contains("Player2/ScoreBorder/First number=", output);
+        Assert.Contains("Player2/ScoreBorder(Clone)/First number=", output);
     }
 
     [Fact]
@@ -67,7 +67,7 @@ public class JobTests
         Assert.Contains("HUD/Dialog/Bubble/1P", output);
         Assert.Contains("HUD/Dialog/Bubble/2P", output);
         Assert.Contains("PlayerName2/2P", output);
-        Assert.Contains("Player2/ScoreBorder/First number=", output);
+        Assert.Contains("Player2/ScoreBorder(Clone)/First number=", output);
     }
 
     [Fact]
@@ -85,7 +85,7 @@ public class JobTests
     public void StoryLevelIsLostWhenTheBallsRunOutAndAReliveBuysOne()
     {
         string output = Run(HostRun.Save(HostRun.Trained.Replace("<Level>0</Level>", "<Level>1</Level>")), ToLevels,
-            C("click " + Story + "LevelView/LevelList/ScrollView/level_1", "click " + Story + "Btn_Start", "wait 1",
+            C("click " + Story + "LevelView/LevelList/ScrollView(Clone)/level_1", "click " + Story + "Btn_Start", "wait 1",
               "flick 0.9 0.2 0.6", "wait 6", "flick 0.9 0.2 0.6", "wait 6", "show UI/Main",
               "click UI/Main/Report/Board/Buttons/Btn_Buy", "wait 1", "show UI/Main/BallCount"));
         Assert.Contains("Report/Board/Bowling sprite=Icon_Lost", output);
@@ -112,11 +112,11 @@ public class JobTests
         string output = Run(HostRun.Save(HostRun.Trained), C("wait 3", "click " + Menu + "Bar/Buttons/Story",
             "click " + Story + "SceneView/SceneList/Buttons/Btn_Next", "click " + Story + "SceneView/SceneList/SceneNow", "show " + Story + "SceneView/SceneList/SceneNow",
             "click " + Story + "SceneView/SceneList/Buttons/Btn_Last", "click " + Story + "SceneView/SceneList/SceneNow", "wait 0.5",
-            "click " + Story + "LevelView/LevelList/ScrollView/level_1", "show " + Story + "LevelView/LevelList/ScrollView/level_1", "show " + Story,
-            "click " + Story + "LevelView/LevelList/ScrollView/level_0", "click " + Story + "Btn_Start", "wait 1", "show UI/Main/LevelNum"));
+            "click " + Story + "LevelView/LevelList/ScrollView(Clone)/level_1", "show " + Story + "LevelView/LevelList/ScrollView(Clone)/level_1", "show " + Story,
+            "click " + Story + "LevelView/LevelList/ScrollView(Clone)/level_0", "click " + Story + "Btn_Start", "wait 1", "show UI/Main/LevelNum"));
         Assert.Contains("SceneNow/Lock sprite=Lock", output);
         Assert.Contains("level_1/Lock", output);
-        Assert.Contains("level_1/Unlock/Bowling_03", output);
+        Assert.Contains("level_1/Unlock/Bowling_03(Clone)", output);
         string list = output.Substring(output.IndexOf("> show " + Story + "\n"));
         Assert.DoesNotContain("StoryMenu/Btn_Start [click]", list.Substring(0, list.IndexOf("> click")));
         Assert.Equal((1, 1), (Number(output, "LevelNum/Scene"), Number(output, "LevelNum/Level")));
@@ -129,7 +129,7 @@ public class JobTests
             "click UI/Main/BtnPause", "click UI/Main/Menu/Btn_Music", Throw, "wait 3", "show UI/Main/Menu", "click UI/Main/Menu/Btn_Continue", "show UI/Main",
             "pause", "click UI/Main/Menu/Btn_Exit", "wait 1", "show " + Menu));
         Assert.Contains("Menu/Btn_Music sprite=BtnMusci_off", output);
-        Assert.DoesNotContain("ScoreBorder/First number=", output);
+        Assert.DoesNotContain("ScoreBorder(Clone)/First number=", output);
         Assert.DoesNotContain("Main/Menu/Btn_Continue", output.Substring(output.IndexOf("> show UI/Main\n")));
         Assert.Contains("MainMenu/Btn_Music/Button sprite=BtnMusci_off", output);
     }
@@ -143,7 +143,7 @@ public class JobTests
         Assert.Contains("Touch the ball and drag", output);
         Assert.Contains("Flick your finger up", output);
         Assert.Contains("swipe left or right to spin", output);
-        Assert.Matches("Player1/ScoreBorder/(First number|SignFirst sprite)=", output);
+        Assert.Matches(@"Player1/ScoreBorder\(Clone\)/(First number|SignFirst sprite)=", output);
         Assert.Contains("<Help>4</Help>", File.ReadAllText(Path.Combine(save, "UserInfo.xml")));
     }
 
@@ -153,7 +153,7 @@ public class JobTests
         string output = Run(HostRun.Save(HostRun.Trained), ToVersus, C("click " + Versus + "Btn_Start", "wait 1", "click UI/Main/Debug",
             "click " + Debug + "AllHit", "wait 6", "click " + Debug + "Unlock", "slide " + Debug + "AILevel 0.75", "click " + Debug + "Collider",
             "click " + Debug + "AnalyzerMemory", "show UI/Main", "click UI/Main/Debug", "show UI/Main/Debug"));
-        Assert.Contains("Player1/ScoreBorder/SignFirst sprite=sign_strike", output);
+        Assert.Contains("Player1/ScoreBorder(Clone)/SignFirst sprite=sign_strike", output);
         Assert.Contains("Unlock/Text label=\"1-2\"", output);
         Assert.Contains("AILevel/Text label=\"AI:Hard\"", output);
         Assert.Contains("Collider/Text label=\"网格\"", output);
@@ -172,7 +172,7 @@ public class JobTests
         Assert.Contains("发球位置:", output);
         Assert.Contains("总共保存操作数据[1]条", output);
         Assert.Contains("<od>1</od>", File.ReadAllText(Path.Combine(save, "Operation.xml")));
-        Assert.Matches("Player1/ScoreBorder/(Second number|SignSecond sprite)=", output);
+        Assert.Matches(@"Player1/ScoreBorder\(Clone\)/(Second number|SignSecond sprite)=", output);
         Assert.DoesNotContain("第2列表 [10]", output);
     }
 

@@ -203,7 +203,7 @@ namespace UnityEngine
         }
         static GameObject Copy(GameObject src, Transform parent, Dictionary<object, object> map)
         {
-            var go = new GameObject(src.name) { layer = src.layer, active = src.active };
+            var go = new GameObject(parent == null ? src.name + "(Clone)" : src.name) { layer = src.layer, active = src.active };
             go.tag = src.tag;
             map[src] = go; map[src.transform] = go.transform;
             if (parent != null) { go.transform._parent = parent; parent.children.Add(go.transform); }
