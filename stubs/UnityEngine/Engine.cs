@@ -142,7 +142,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>One frame of dt seconds: scene switch, Start, FixedUpdate and physics, Update, coroutines, invokes, LateUpdate, OnGUI.</summary>
+        /// <summary>One frame of dt seconds: scene switch, Start, FixedUpdate and physics, Update, invokes, coroutines, OnGUI.</summary>
         public static void Frame(float dt)
         {
             if (Pending != null && Pending.allowSceneActivation)
