@@ -131,7 +131,7 @@ public static class World
                 (i - row * (row + 1) / 2 - row / 2f) * 0.305f, 0.19f, 14f + row * 0.264f);
             b.transform.rotation = Quaternion.Euler(270, 0, 0);
             Tag(b, "Bottle").S<Bottle>(x => x.Index = index).S<Rigidbody>(r => { r.mass = 1.5f; r.drag = 0.5f; r.isKinematic = false; })
-                .S<CapsuleCollider>(c => { c.radius = 0.06f; c.height = 0.38f; c.center = new Vector3(0, 0, -0.08f); }).S<MeshCollider>(c => { c.radius = 0.06f; c.enabled = false; })
+                .S<CapsuleCollider>(c => { c.radius = 0.06f; c.center = new Vector3(0, 0, -0.08f); }).S<MeshCollider>(c => { c.radius = 0.06f; c.enabled = false; })
                 .S<MeshRenderer>(r => r.sharedMaterial = pin);
         }
         Tag(At(N("Machine", typeof(BottleMachine)), 0, 0.6f, 14.4f), "Machine");

@@ -39,7 +39,7 @@ namespace UnityEngine
         static Type[] SafeTypes(Assembly asm) { try { return asm.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } }
 
         internal static int SceneIndex(string name) => scenes.FindIndex(s => s.name == name);
-        public static string SceneName(int index) => scenes[index].name;
+        internal static string SceneName(int index) => scenes[index].name;
 
         static void LoadScene(int index)
         {

@@ -120,7 +120,6 @@ namespace UnityEngine
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public bool CompareTag(string t) => gameObject.CompareTag(t);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();

@@ -51,7 +51,7 @@ namespace UnityEngine
     }
     public class SphereCollider : Collider { public float radius = 0.5f; internal override float Radius => radius; }
     /// <summary>Met as a sphere of its radius.</summary>
-    public class CapsuleCollider : Collider { public float radius = 0.5f, height = 2; internal override float Radius => radius; }
+    public class CapsuleCollider : Collider { public float radius = 0.5f; internal override float Radius => radius; }
     /// <summary>Met as a sphere of its radius.</summary>
     public class MeshCollider : Collider { public float radius = 0.06f; internal override float Radius => radius; }
     public class BoxCollider : Collider { public Vector3 size = Vector3.one; }
