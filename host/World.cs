@@ -152,7 +152,7 @@ public static class World
         Num(u + (mode == GameMode.Story ? "LevelNum/Scene" : "!LevelNum/Scene")); Num(u + "LevelNum/Level");
         string r = u + "!Report/";
         N(u + "!Report", typeof(UIPlayTween));
-        N(r + "Board", typeof(TweenPosition)).S<TweenPosition>(t => t.enabled = false); L(r + "Board/Buttons/", "Btn_Exit", "Btn_Reset", "Btn_Next");
+        N(r + "Board", typeof(TweenPosition)).S<TweenPosition>(t => t.enabled = false); L(r + "Board/Buttons/", "Btn_Exit", "Btn_Reset", mode == GameMode.Story ? "Btn_Next" : "!Btn_Next");
         N(r + "!Unlock", typeof(TweenPosition)).S<TweenPosition>(t => t.enabled = false); N(r + "Unlock/Text", typeof(UILabel)); N(r + "Unlock/Btn_Yes");
 
         if (mode == GameMode.Story)

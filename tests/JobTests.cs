@@ -25,6 +25,19 @@ public class JobTests
         Assert.Equal(score, Number(output, "Report/Board/Versus/One/Num"));
         Assert.Equal(score / 10, Number(output, "Report/Board/Versus/Gold/Num"));
         Assert.InRange(score, 1, 90);
+        Assert.DoesNotContain("Report/Board/Buttons/Btn_Next", output);
+    }
+
+    [Fact]
+    public void BossLevelWonUnlocksTheNextSceneAndGoesOn()
+    {
+        string save = HostRun.Save(HostRun.Trained.Replace("<Level>0</Level>", "<Level>3</Level>"));
+        string output = Run(save, ToLevels, C("click " + Story + "LevelView/LevelList/ScrollView(Clone)/level_3", "click " + Story + "Btn_Start", "wait 1"),
+            Enumerable.Repeat(C(Throw, "wait 12"), 50).SelectMany(c => c).ToArray(),
+            C("show UI/Main/Report/Unlock", "click UI/Main/Report/Unlock/Btn_Yes", "click UI/Main/Report/Board/Buttons/Btn_Next", "wait 1", "show UI/Main/LevelNum"));
+        Assert.Contains("Unlock/Text label=\"You unlocked a new scene: Scene02!\"", output);
+        Assert.Contains("<SceneCount>2</SceneCount>", File.ReadAllText(Path.Combine(save, "UserInfo.xml")));
+        Assert.Equal((2, 1), (Number(output, "LevelNum/Scene"), Number(output, "LevelNum/Level")));
     }
 
     [Fact]
