@@ -71,9 +71,9 @@ public class Gear : MonoBehaviour
         if (Trajectory == Trajectory.Beeline)
         {
             // Each fixed step moves Speed * fixedDeltaTime toward the target, e.g. 2 * 0.02 = 0.04
-            // units.
-            Vector3 velocity = (TargetPos - mTran.position).normalized * Speed * FixedTime;
-            mTran.Translate(velocity);
+            // units, along the world-space path, and stops on the target rather than past it.
+            Vector3 velocity = Vector3.ClampMagnitude(TargetPos - mTran.position, Speed * FixedTime);
+            mTran.Translate(velocity, Space.World);
             if (Vector3.Distance(TargetPos, mTran.position) <= MinDistance)
             {
                 mTran.position = TargetPos;
@@ -88,8 +88,9 @@ public class Gear : MonoBehaviour
         else
             Index--;
 
-        // Past the last point, loop wraps to the first point, while pingPong turns back to the
-        // second-last point (4 points: index 4 becomes 2).
+        // Past the last point, loop wraps to the first point, pingPong turns back to the
+        // second-last point (4 points: index 4 becomes 2), and any other loop type stays on the
+        // last point.
         if (Index >= Positions.Length)
         {
             if (LoopType == iTween.LoopType.loop)
@@ -99,12 +100,14 @@ public class Gear : MonoBehaviour
                 Index = Positions.Length - 2;
                 isForward = false;
             }
-            
+            else
+                Index = Positions.Length - 1;
         }
-        // In pingPong, going below the first point turns forward again toward index 1.
+        // In pingPong, going below the first point turns forward again toward index 1 (or stays on
+        // index 0 when there is only one point).
         if (Index < 0 && LoopType == iTween.LoopType.pingPong)
         {
-            Index = 1;
+            Index = Positions.Length > 1 ? 1 : 0;
             isForward = true;
         }
         TargetPos = Positions[Index];

@@ -74,6 +74,8 @@ public class LevelEditor : MonoBehaviour {
 	/// </summary>
 	public void DeleteLevel(){
 		if(Level == null) Level = Levels[LevelIndex];
+		// The last level stays, as every other call needs a current level.
+		if(Levels.Length <= 1) return;
 		
 		List<Level> levels = new List<Level>();
 		levels.AddRange(Levels);

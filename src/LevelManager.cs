@@ -32,7 +32,7 @@ public class LevelManager : MonoBehaviour
 
         // CustomSceneIndex is counted from 1 while SceneIndex is counted from 0, so a value of 3
         // selects Scenes[2]. CustomLevelIndex is already counted from 0.
-        if (CustomSceneIndex >= 0) SceneIndex = CustomSceneIndex - 1;
+        if (CustomSceneIndex > 0) SceneIndex = CustomSceneIndex - 1;
 
         if (CustomLevelIndex >= 0) LevelIndex = CustomLevelIndex;
 

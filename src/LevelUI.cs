@@ -72,16 +72,14 @@ public class LevelUI
     {
         Transform sceneIndexs = UITran.Find("SceneView/SceneIndexs");
         SceneIndexs = new UISprite[Scenes.Length];
-        // Integer division spreads the dots over 140 units centred on zero: with 3 scenes the step
-        // is 70, giving -70, 0 and 70. With 8 scenes 140/7 is 20 exactly, but with 6 scenes it
-        // truncates 28 to 28 and with 9 it truncates 17.5 to 17. A single scene makes the divisor
-        // zero and throws.
-        float interval = 140 / (SceneIndexs.Length - 1);
+        // The dots spread over 140 units centred on zero: with 3 scenes the step is 70, giving -70,
+        // 0 and 70; with 9 it is 17.5. A single scene's dot sits at 0.
+        float interval = 140f / (SceneIndexs.Length - 1);
         for (int i = 0, length = SceneIndexs.Length; i < length; i++)
         {
             GameObject index = PoolManager.GetObject(152);
             index.transform.SetParent(sceneIndexs);
-            index.transform.localPosition = new Vector3(interval * i - 70, 0, 0);
+            index.transform.localPosition = new Vector3(SceneIndexs.Length > 1 ? interval * i - 70 : 0, 0, 0);
             index.transform.localScale = Vector3.one;
             index.name = "index" + i;
             index.SetActive(true);
@@ -358,9 +356,8 @@ public class LevelUI
             indexs.localPosition = new Vector3(0, -100, 0);
             indexs.localScale = Vector3.one;
             for (int i = 0, l = indexs.childCount; i < l; i++) { indexs.GetChild(i).gameObject.SetActive(false); }
-            // The dot count comes from LevelManager.NowScene rather than from this bar's own
-            // scene.
-            int levelCount = LevelManager.NowScene.Levels.Count;
+            // The dot count comes from this bar's own scene.
+            int levelCount = levels.Count;
             // One dot per four levels, rounded up: 10 levels give 3 dots.
             LevelIndexs = new UISprite[levelCount % 4 == 0 ? levelCount / 4 : levelCount / 4 + 1];
             int interval = 33;

@@ -166,8 +166,9 @@ public class OperationManager : MonoBehaviour
             OperationsFirst.Add(NowOper);
         }
 
-        // A fresh object keeps the next throw from overwriting the one just stored.
-        NowOper = new Operation(Operations.Count + 1);
+        // A fresh object keeps the next throw from overwriting the one just stored; its ID follows
+        // this one's, so a deleted row never makes it repeat an ID in use.
+        NowOper = new Operation(NowOper.ID + 1);
     }
 
     void SaveOperations(List<Operation> opers)

@@ -229,7 +229,8 @@ public class VersusMenuUI
         Ball[] balls = BallManager.BallsUnlock;
 
         // Always steps at least once. It wraps at both ends and skips the index held by the other
-        // player, so both players never share a ball. An otherIndex of -1 skips nothing.
+        // player, so both players never share a ball unless only one is unlocked. An otherIndex of
+        // -1 skips nothing.
         do
         {
             //切换球
@@ -246,7 +247,7 @@ public class VersusMenuUI
                 ballIndex = balls.Length - 1;
             }
         }
-        while (ballIndex == otherIndex);
+        while (ballIndex == otherIndex && balls.Length > 1);
 
         //检测是否重选相同球
         if(ballIndex == NowIndex)

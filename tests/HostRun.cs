@@ -25,8 +25,11 @@ static class HostRun
         using Process host = Process.Start(start);
         host.StandardInput.WriteLine(string.Join("\n", commands));
         host.StandardInput.Close();
-        string output = host.StandardOutput.ReadToEnd();
-        Assert.True(host.WaitForExit(120000));
+        var read = host.StandardOutput.ReadToEndAsync();
+        bool exited = host.WaitForExit(120000);
+        if (!exited) host.Kill(true);
+        Assert.True(exited);
+        string output = read.Result;
         Assert.DoesNotContain("EXCEPTION", output);
         return output;
     }

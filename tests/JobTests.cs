@@ -58,6 +58,9 @@ public class JobTests
         Assert.DoesNotContain("scene_0/Turn/Turn0/Circle", turns);
         Assert.Contains("PlayerName2/Com\n", output);
         Assert.Equal(6, Regex.Matches(output, "SceneNum number=").Count);
+
+        output = Run(HostRun.Save(HostRun.Trained.Replace("<unsignedByte>2</unsignedByte>", "")), ToVersus, C("click " + Versus + "2P/NextPlayer", "show " + Versus + "2P"));
+        Assert.Contains("2P/Ball/Bowling_01(Clone)\n", output);
     }
 
     [Fact]
@@ -179,7 +182,8 @@ public class JobTests
     {
         string save = HostRun.Save(HostRun.Trained);
         string output = Run(save, ToVersus, C("click " + Versus + "Btn_Start", "wait 1", Throw, "wait 12", "click UI/Main/Debug", "click " + Debug + "Operation",
-            "wait 0.1", "show " + Debug + "AllHit", "gui 第2列表", "gui 数据", "show " + Debug + "AllHit", "gui 保存", "gui 播放", "wait 10", "show UI/Main/ScoreBoard/Board/Player1"));
+            "wait 0.1", "show " + Debug + "AllHit", "gui 第2列表", "gui 数据", "show " + Debug + "AllHit", "gui 保存", "gui 播放", "wait 10", "show UI/Main/ScoreBoard/Board/Player1",
+            "wait 2", "gui 删除", "gui 删除", "gui 删除", Throw, "wait 12", Throw, "wait 12", "gui 保存"));
         Assert.Contains("[>>第1列表 [12]<<]  [第2列表 [9]]", output);
         Assert.Contains("gui: [第1列表 [12]]  [>>第2列表 [9]<<]", output);
         Assert.Contains("发球位置:", output);
@@ -187,6 +191,7 @@ public class JobTests
         Assert.Contains("<od>1</od>", File.ReadAllText(Path.Combine(save, "Operation.xml")));
         Assert.Matches(@"Player1/ScoreBorder\(Clone\)/(Second number|SignSecond sprite)=", output);
         Assert.DoesNotContain("第2列表 [10]", output);
+        Assert.Contains("总共保存操作数据[3]条", output);
     }
 
     [Fact]

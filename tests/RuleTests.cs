@@ -101,6 +101,23 @@ public class RuleTests
     }
 
     [Fact]
+    public void BeelineGearReachesEveryPointAndStaysOnTheLast()
+    {
+        var go = new GameObject("Gear");
+        go.transform.rotation = Quaternion.Euler(0, 90, 0);
+        Gear gear = go.AddComponent<Gear>();
+        gear.Trajectory = Trajectory.Beeline; gear.Speed = 2; gear.LoopType = iTween.LoopType.none;
+        gear.Positions = new[] { Vector3.zero, new Vector3(0.5f, 0, 0), new Vector3(0.5f, 0, 0.5f) };
+        var log = new StringWriter();
+        TextWriter console = System.Console.Out;
+        System.Console.SetOut(log);
+        try { for (int i = 0; i < 100; i++) Engine.Frame(0.02f); }
+        finally { System.Console.SetOut(console); }
+        Assert.Equal(gear.Positions[2], go.transform.position);
+        Assert.DoesNotContain("EXCEPTION", log.ToString());
+    }
+
+    [Fact]
     public void HitSignBecomesTenPins()
     {
         var oper = new Operation(1);

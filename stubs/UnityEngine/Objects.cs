@@ -197,7 +197,7 @@ namespace UnityEngine
             if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.Euler(eulers);
             else rotation = Quaternion.Euler(eulers) * rotation;
         }
-        public void Translate(Vector3 translation) => position += rotation * translation;
+        public void Translate(Vector3 translation, Space relativeTo = Space.Self) => position += relativeTo == Space.World ? translation : rotation * translation;
     }
 
     public class Behaviour : Component
