@@ -94,11 +94,10 @@ public class DebugUI
     void UnlockLevel()
     {
         Data.UserInfo mInfo = Data.UsersInfo;
-        mInfo.Level++;
-        // The rollover to the next scene only happens while the scene index is still within
-        // LevelManager.Scenes.
+        // Past the last scene (every level cleared) there is nothing left to unlock.
         if (LevelManager.Scenes.Length > mInfo.Scene)
         {
+            mInfo.Level++;
             if (mInfo.Level >= LevelManager.Scenes[mInfo.Scene].Levels.Count)
             {
                 mInfo.Scene++;
