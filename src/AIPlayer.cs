@@ -45,7 +45,7 @@ public class AIPlayer : MonoBehaviour
 
 	private System.Collections.IEnumerator ThinkWait()
 	{
-		yield return new WaitForSeconds(1f);
+		yield return new WaitForSeconds(ThinkTime);
 		if (!OperManager.AutoOperation())
 		{
 			SetTarget();
@@ -54,18 +54,16 @@ public class AIPlayer : MonoBehaviour
 
 	private void SetTarget()
 	{
-		int num = Random.Range(0, Bottles.Length);
-		Bottle bottle = Bottles[num];
+		Bottle bottle = Bottles[Random.Range(0, Bottles.Length)];
 		// Needs at least one bottle with isFall false; the random draw repeats until it lands on a
 		// standing one.
 		while (bottle.isFall)
 		{
-			num = Random.Range(0, Bottles.Length);
-			bottle = Bottles[num];
+			bottle = Bottles[Random.Range(0, Bottles.Length)];
 		}
 		// Lines the ball up with the bottle on x and back to z 0. iTween then calls PitchBall on
 		// this object by name, so renaming it breaks the AI throw.
-		iTween.MoveTo(BallTran.gameObject, iTween.Hash("position", new Vector3(bottle.mTran.position.x, BallTran.position.y, 0f), "time", 0.5f, "easetype", iTween.EaseType.linear, "oncomplete", "PitchBall", "oncompletetarget", base.gameObject));
+		iTween.MoveTo(BallTran.gameObject, iTween.Hash("position", new Vector3(bottle.mTran.position.x, BallTran.position.y, 0f), "time", MoveTime, "easetype", iTween.EaseType.linear, "oncomplete", "PitchBall", "oncompletetarget", gameObject));
 	}
 
 	public void PitchBall()

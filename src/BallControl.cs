@@ -88,7 +88,7 @@ public class BallControl : MonoBehaviour
 	private void Start()
 	{
 		Instance = this;
-		mTran = base.transform;
+		mTran = transform;
 		rigid = mTran.GetComponent<Rigidbody>();
 		BallTrans = new Transform[mTran.childCount];
 		for (int i = 0; i < mTran.childCount; i++)
@@ -138,12 +138,12 @@ public class BallControl : MonoBehaviour
 		Vector2 offset = GetOffset();
 		// offset.y is the average upward move per sample, as a fraction of screen height. Flicks
 		// at or below 0.02 are ignored, and the recorded samples are already cleared.
-		if (offset.y > 0.02f)
+		if (offset.y > MinDrag)
 		{
 			// For example, offset.y 0.05 gives speed 4 and 0.15 gives 8.
 			SpeedZ = PitchZ.Evaluate(offset.y);
 			// The curve is mirrored for leftward flicks. Under 0.01 there is no sideways speed.
-			SpeedX = ((offset.x > 0f) ? PitchX.Evaluate(offset.x) : (0f - PitchX.Evaluate(0f - offset.x)));
+			SpeedX = ((offset.x > 0f) ? PitchX.Evaluate(offset.x) : -PitchX.Evaluate(-offset.x));
 			PitchBall(new Vector3(SpeedX, 0f, SpeedZ));
 		}
 	}
@@ -162,7 +162,7 @@ public class BallControl : MonoBehaviour
 	{
 		// The constant force pushes along z with the launch speed. RunBall caps forward speed at
 		// SpeedZ, so this force only holds the ball at that speed.
-		rigid.velocity = (Force.force = Vector3.zero);
+		rigid.velocity = Force.force = Vector3.zero;
 		rigid.velocity = power;
 		Force.force = new Vector3(0f, 0f, rigid.velocity.z);
 		SpeedZ = power.z;
@@ -179,8 +179,8 @@ public class BallControl : MonoBehaviour
 		{
 			Vector3 mousePosition = Input.mousePosition;
 			// Maps screen x 0..1 onto lane x -0.4..0.4; mid-screen gives 0.
-			float num = Mathf.Clamp(mousePosition.x / (float)ScreenWidth, 0f, 1f) * 0.8f + -0.4f;
-			mTran.position = new Vector3(num, mTran.position.y, 0f);
+			float x = Mathf.Clamp(mousePosition.x / ScreenWidth, 0f, 1f) * Width + Left;
+			mTran.position = new Vector3(x, mTran.position.y, 0f);
 		}
 		AddRecord();
 	}
@@ -190,14 +190,14 @@ public class BallControl : MonoBehaviour
 		Vector3 velocity = rigid.velocity;
 		// Caps forward speed at SpeedZ and sideways speed at ±3.
 		float z = Mathf.Min(velocity.z, SpeedZ);
-		float x = Mathf.Clamp(velocity.x, -3f, 3f);
+		float x = Mathf.Clamp(velocity.x, -MaxHorizontal, MaxHorizontal);
 		rigid.velocity = new Vector3(x, velocity.y, z);
 		float deltaTime = Time.deltaTime;
 		for (int i = 0; i < mTran.childCount; i++)
 		{
 			BallTrans[i].Rotate(new Vector3(RotateSpeedZ * deltaTime, 0f, RotateSpeedX * deltaTime), Space.World);
 		}
-		if (mTran.position.z >= 14.5f)
+		if (mTran.position.z >= MaxDis)
 		{
 			isRoll = false;
 			canControl = false;
@@ -223,7 +223,7 @@ public class BallControl : MonoBehaviour
 			canControl = false;
 			Vector2 offset = GetOffset();
 			// Spin adds to the launch sideways speed: an offset of 0.02 adds 0.3.
-			SpeedX += ((offset.x > 0f) ? PitchMotion.Evaluate(offset.x) : (0f - PitchMotion.Evaluate(0f - offset.x)));
+			SpeedX += ((offset.x > 0f) ? PitchMotion.Evaluate(offset.x) : -PitchMotion.Evaluate(-offset.x));
 			// Keeps the current y and z velocity. SpeedZ becomes the current z, so the forward cap
 			// follows it.
 			ApplyPower(new Vector3(SpeedX, rigid.velocity.y, rigid.velocity.z));
@@ -234,9 +234,9 @@ public class BallControl : MonoBehaviour
 	private bool CheckOut()
 	{
 		Vector3 mousePosition = Input.mousePosition;
-		float num = mousePosition.y / (float)ScreenHeight;
-		float num2 = mousePosition.x / (float)ScreenWidth;
-		return num > 0.1f && num < 0.75f && num2 > 0.05f && num2 < 0.95f;
+		float y = mousePosition.y / ScreenHeight;
+		float x = mousePosition.x / ScreenWidth;
+		return y > MinY && y < MaxY && x > MinX && x < MaxX;
 	}
 
 	private void AddRecord()
@@ -244,7 +244,7 @@ public class BallControl : MonoBehaviour
 		Vector3 mousePosition = Input.mousePosition;
 		Records.AddLast(new Vector2(mousePosition.x, mousePosition.y));
 		// Keeps the last 5 pointer samples, which gives GetOffset at most 4 deltas to average.
-		if (Records.Count > 5)
+		if (Records.Count > RecordCount)
 		{
 			Records.RemoveFirst();
 		}
@@ -256,10 +256,9 @@ public class BallControl : MonoBehaviour
 		{
 			return true;
 		}
-		Vector2 value = Records.Last.Value;
+		Vector2 last = Records.Last.Value;
 		Vector2 vector = Input.mousePosition;
-		float num = (vector.y - value.y) / (float)ScreenHeight;
-		return num < 0.002f;
+		return (vector.y - last.y) / ScreenHeight < MoveYLimit;
 	}
 
 	private Vector2 GetOffset()
@@ -269,24 +268,24 @@ public class BallControl : MonoBehaviour
 		if (enumerator.MoveNext())
 		{
 			Vector2 current = enumerator.Current;
-			int num = 0;
-			float num2 = 0f;
-			float num3 = 0f;
+			int count = 0;
+			float x = 0f;
+			float y = 0f;
 			while (enumerator.MoveNext())
 			{
-				Vector2 current2 = enumerator.Current;
-				num2 += current2.x - current.x;
-				num3 += current2.y - current.y;
-				current = current2;
-				num++;
+				Vector2 next = enumerator.Current;
+				x += next.x - current.x;
+				y += next.y - current.y;
+				current = next;
+				count++;
 			}
 			Records.Clear();
-			if (num > 0)
+			if (count > 0)
 			{
 				// For example, 4 deltas adding up to 200 px upward on a 1000 px screen give 0.05.
-				num2 = num2 / (float)ScreenWidth / (float)num;
-				num3 = num3 / (float)ScreenHeight / (float)num;
-				vector = new Vector2(num2, num3);
+				x = x / ScreenWidth / count;
+				y = y / ScreenHeight / count;
+				vector = new Vector2(x, y);
 			}
 		}
 		return vector;
@@ -306,25 +305,25 @@ public class BallControl : MonoBehaviour
 	{
 		float magnitude = collision.relativeVelocity.magnitude;
 		// Impacts under 1 are silent. Volume is speed / 5, so speed 5 plays at 1.
-		if (!(magnitude >= 1f))
+		if (magnitude < SoundMin)
 		{
 			return;
 		}
 		string tag = collision.transform.tag;
 		if (tag == "DuckBoard")
 		{
-			AudioManager.Play(AudioList.Game_HitBottle, magnitude / 5f);
+			AudioManager.Play(AudioList.Game_HitBottle, magnitude / SoundMax);
 		}
 		else
 		{
-			if (!(tag == "Obstacle"))
+			if (tag != "Obstacle")
 			{
 				return;
 			}
 			GSM.Instance.OutTurn(2f);
 			// A near-straight hit, under 10 degrees, is knocked sideways away from the obstacle
 			// with an impulse equal to the impact speed.
-			if (Vector3.Angle(rigid.velocity, Vector3.forward) < 10f)
+			if (Vector3.Angle(rigid.velocity, Vector3.forward) < AngleMin)
 			{
 				if (collision.transform.position.x < mTran.position.x)
 				{
@@ -335,7 +334,7 @@ public class BallControl : MonoBehaviour
 					rigid.AddForce(Vector3.left * magnitude, ForceMode.Impulse);
 				}
 			}
-			AudioManager.Play(AudioList.Game_HitBottle, magnitude / 5f);
+			AudioManager.Play(AudioList.Game_HitBottle, magnitude / SoundMax);
 		}
 	}
 

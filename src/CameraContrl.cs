@@ -16,7 +16,7 @@ public class CameraContrl : MonoBehaviour
 
 	private void Start()
 	{
-		mTran = base.transform;
+		mTran = transform;
 		Target = GameObject.FindGameObjectWithTag("Ball").transform;
 	}
 
@@ -25,7 +25,7 @@ public class CameraContrl : MonoBehaviour
 		mTran.rotation = Quaternion.Euler(new Vector3(Angle, 0f, 0f));
 		// Keeps the camera Dis behind the ball. Ball z 14.5 gives 13.3, which is clamped to DisMax
 		// 11.5.
-		float z = Mathf.Clamp(Target.position.z - Dis, 0f - Dis, DisMax);
+		float z = Mathf.Clamp(Target.position.z - Dis, -Dis, DisMax);
 		mTran.position = new Vector3(0f, Height, z);
 	}
 }
