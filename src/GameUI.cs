@@ -242,7 +242,7 @@ public class GameUI {
         if(playerManager.TurnNumber >= 6) {
             // Centres the active frame: turn 5 gives 161, turn 7 gives -19; the clamp then keeps
             // it within MinX..MaxX.
-            int pos = (turn - 5) * -90 + StartPos;
+            int pos = (turn - 5) * -Step + StartPos;
             // The final frame in 10- and 6-frame games snaps to a fixed stop instead of the
             // computed position.
             if (playerManager.TurnNumber == 10 && turn == 9){

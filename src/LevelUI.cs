@@ -77,7 +77,7 @@ public class LevelUI
         float interval = 140f / (SceneIndexs.Length - 1);
         for (int i = 0, length = SceneIndexs.Length; i < length; i++)
         {
-            GameObject index = PoolManager.GetObject(152);
+            GameObject index = PoolManager.GetObject(PrefabKey.UI.SceneIndex);
             index.transform.SetParent(sceneIndexs);
             index.transform.localPosition = new Vector3(SceneIndexs.Length > 1 ? interval * i - 70 : 0, 0, 0);
             index.transform.localScale = Vector3.one;
@@ -266,7 +266,7 @@ public class LevelUI
         {
             UITran = ui; Scene = scene; levels = scene.Levels;
             TweenBtnStart = btn; MenuUI = menuUI;
-            ScrollTran = PoolManager.GetObject(158).transform;
+            ScrollTran = PoolManager.GetObject(PrefabKey.UI.ScrollView).transform;
             ScrollTran.SetParent(UITran); ScrollTran.localPosition = Vector3.zero; ScrollTran.localScale = Vector3.one;
             UIScrollView LevelScrollView = ScrollTran.GetComponent<UIScrollView>();
             ScrollBar = ScrollTran.GetComponent<UIProgressBar>();
@@ -365,7 +365,7 @@ public class LevelUI
             int firstX = (LevelIndexs.Length - 1) * interval / 2;
             for (int i = 0, l = LevelIndexs.Length; i < l; i++)
             {
-                GameObject index = PoolManager.GetObject(150);
+                GameObject index = PoolManager.GetObject(PrefabKey.UI.LevelIndex);
                 index.transform.SetParent(indexs);
                 index.transform.localPosition = new Vector3(interval * i - firstX, 0, 0);
                 index.transform.localScale = Vector3.one;
@@ -382,7 +382,7 @@ public class LevelUI
             {
                 // Picks the first page whose share of the scroll range reaches the scroll bar
                 // value: with 3 dots a value of 0.5 falls on page 1.
-                if ((float)(i + 1) / (float)LevelIndexs.Length >= ScrollBar.value)
+                if ((float)(i + 1) / LevelIndexs.Length >= ScrollBar.value)
                 {
                     page = i; break;
                 }
@@ -421,7 +421,7 @@ public class LevelUI
         /// </summary>
         public LevelItem(Transform ScrollTran, Level Lv, int index)
         {
-            Transform item = PoolManager.GetObject(151).transform;
+            Transform item = PoolManager.GetObject(PrefabKey.UI.LevelItem).transform;
             item.SetParent(ScrollTran);
             item.localScale = Vector3.one;
             item.localPosition = new Vector3(index * Step - Start, Height, 0);

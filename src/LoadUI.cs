@@ -31,7 +31,7 @@ public class LoadUI : MonoBehaviour {
                 PreLoad(displayProgress);
             }
             yield return new WaitForEndOfFrame();
-            if (displayProgress >= 100){
+            if (displayProgress >= Progress){
                 break;
             }
         }

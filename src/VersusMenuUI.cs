@@ -184,7 +184,7 @@ public class VersusMenuUI
             float Step = 140.0f / (SceneIndexs.Length + 1);
             for (int i = 0, max = SceneIndexs.Length; i < max; i++)
             {
-                GameObject obj = PoolManager.GetObject(152);
+                GameObject obj = PoolManager.GetObject(PrefabKey.UI.SceneIndex);
                 obj.transform.SetParent(Parent);
                 obj.transform.localPosition = new Vector3(Step * (i + 1) - 70, 0, 0);
                 obj.transform.localScale = Vector3.one;
@@ -202,7 +202,7 @@ public class VersusMenuUI
             float Step = 140.0f / (SceneIndexs.Length - 1);
             for (int i = 0, max = SceneIndexs.Length; i < max; i++)
             {
-                GameObject obj = PoolManager.GetObject(152);
+                GameObject obj = PoolManager.GetObject(PrefabKey.UI.SceneIndex);
                 obj.transform.SetParent(Parent);
                 obj.transform.localPosition = new Vector3(Step * i - 70, 0, 0);
                 obj.transform.localScale = Vector3.one;
@@ -284,14 +284,14 @@ public class VersusMenuUI
     /// </summary>
     void SwitchPlayer(sbyte value)
     {
-        // This is enum arithmetic. Going past 2 wraps to NoPlayer, and going below 0 wraps to
-        // Computer.
+        // This is enum arithmetic. Going past Computer wraps to NoPlayer, and going below NoPlayer
+        // wraps to Computer.
         Opp += value;
-        if ((int)Opp > 2)
+        if (Opp > Opponent.Computer)
         {
             Opp = Opponent.NoPlayer;
         }
-        else if ((int)Opp < 0)
+        else if (Opp < Opponent.NoPlayer)
         {
             Opp = Opponent.Computer;
         }
@@ -479,7 +479,7 @@ public class VersusMenuUI
         public SceneSetting(Transform ScrollTran, Scene scene, int index)
         {
             //生成一份场景设置
-            Transform obj = PoolManager.GetObject(153).transform;
+            Transform obj = PoolManager.GetObject(PrefabKey.UI.SceneSetting).transform;
             obj.SetParent(ScrollTran);
             obj.localScale = Vector3.one;
             obj.localPosition = new Vector3(index * Step, 0, 0);
