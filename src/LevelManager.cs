@@ -64,7 +64,7 @@ public class LevelManager : MonoBehaviour
         }
         Level level = GetNowLevel();
         //Load Scene.
-        GameObject obj = Instantiate(ResourceManager.GetResource(level.SceneID), Vector3.zero, Quaternion.identity) as GameObject;
+        Instantiate(ResourceManager.GetResource(level.SceneID), Vector3.zero, Quaternion.identity);
 
         //Load Level.
         LevelObj = Instantiate(ResourceManager.GetResource(level.Name), Vector3.zero, Quaternion.identity) as GameObject;
@@ -85,7 +85,7 @@ public class LevelManager : MonoBehaviour
         Level level = scene.Levels[0];
 
         //Load Scene.
-        GameObject obj = Instantiate(ResourceManager.GetResource(level.SceneID), Vector3.zero, Quaternion.identity) as GameObject;
+        Instantiate(ResourceManager.GetResource(level.SceneID), Vector3.zero, Quaternion.identity);
 
         SetBottle(level);
 

@@ -27,7 +27,6 @@ public class MenuWinUI
         UIController.RegisteredCallBack(UITran.Find("BtnPause").gameObject, () =>
         {
             Pause();
-            return;
         }, AudioList.UI_Menu);
 
         RegisteredCallBack(UITran.Find("Menu/Btn_Continue").gameObject, () =>
@@ -48,13 +47,11 @@ public class MenuWinUI
         UIController.RegisteredCallBack(UITran.Find("Menu/Btn_Music").gameObject, () =>
         {
             SwitchMusic();
-            return;
         }, AudioList.UI_Button);
 
         UIController.RegisteredCallBack(UITran.Find("Menu/Btn_Sound").gameObject, () =>
         {
             SwitchSound();
-            return;
         }, AudioList.UI_Button);
     }
 

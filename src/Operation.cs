@@ -62,7 +62,7 @@ public class Operation {
 
         for (int i = 0, len = HitArray.Length; i < len; i++) {
             if (l > i) {
-                HitArray[i] = binary.Substring(l - 1 - i, 1) == One ? true : false;
+                HitArray[i] = binary.Substring(l - 1 - i, 1) == One;
             } else {
                 HitArray[i] = false;
             }

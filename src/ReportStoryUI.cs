@@ -7,7 +7,7 @@ using System;
 /// End-of-level report for story mode: win/lose board, possible ball unlock, and buying an extra
 /// ball after a loss.
 /// </summary>
-public class ReportStoryUI: object {
+public class ReportStoryUI {
     private StoryUI StoryUI;
     private Transform UITran;
     private UIPlayTween TweenWin;

@@ -82,9 +82,7 @@ public class ResourceManager : MonoBehaviour
 	/// </summary>
 	public static GameObject GetResource(byte key)
 	{
-		GameObject aGameObject=null;
-		aGameObject = aGameObject ?? GetObject(key);
-		return aGameObject;
+		return GetObject(key);
 	}
 
 	/// <summary>
@@ -93,9 +91,7 @@ public class ResourceManager : MonoBehaviour
 	/// </summary>
 	public static GameObject GetResource(string key)
 	{
-		GameObject aGameObject=null;
-		aGameObject = aGameObject ?? GetObject(key);
-		return aGameObject;
+		return GetObject(key);
 	}
 
 	static GameObject GetObject(byte key)
