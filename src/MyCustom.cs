@@ -43,13 +43,13 @@ public static class ColorTool
     /// 基于0-255的颜色转换
     /// </summary>
     /// <param name="r">R</param>
-    /// <param name="b">B</param>
     /// <param name="g">G</param>
+    /// <param name="b">B</param>
     /// <param name="a">A</param>
-    public static Color Convert(int r, int b, int g, int a = 255)
+    public static Color Convert(int r, int g, int b, int a = 255)
     {
         //进行基于255的颜色转换
-        return new Color(r / Max, b / Max, g / Max, a / Max);
+        return new Color(r / Max, g / Max, b / Max, a / Max);
     }
 
     #region 静态颜色
