@@ -5,14 +5,14 @@ using Xunit;
 /// <summary>Starts the host as the README does, types the commands and returns what it printed.</summary>
 static class HostRun
 {
-    /// <summary>A saved player who has finished the tutorial (Help 4), so a job starts at once.</summary>
+    /// <summary>A saved player who has finished the tutorial (Help 4), so a game starts at once.</summary>
     public const string Trained = "<UserInfo><Scene>0</Scene><Level>0</Level><SceneCount>1</SceneCount><Gold>50</Gold>" +
         "<BallIDs><unsignedByte>1</unsignedByte><unsignedByte>2</unsignedByte></BallIDs><AILevel>Normal</AILevel>" +
         "<Help>4</Help><BGM>true</BGM><Sound>true</Sound></UserInfo>";
 
     public static string Save(string userInfo = null)
     {
-        string dir = Path.Combine(Path.GetTempPath(), "bowling-job-" + System.Guid.NewGuid());
+        string dir = Path.Combine(Path.GetTempPath(), "bowling-run-" + System.Guid.NewGuid());
         Directory.CreateDirectory(dir);
         if (userInfo != null) File.WriteAllText(Path.Combine(dir, "UserInfo.xml"), userInfo);
         return dir;

@@ -5,7 +5,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>The rules the jobs rest on, through the game's own classes.</summary>
+/// <summary>The rules of play, through the game's own classes.</summary>
 public class RuleTests
 {
     static RuleTests()

@@ -3,8 +3,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>One test a job, driving the host's scenes with its typed commands.</summary>
-public class JobTests
+/// <summary>One test for each thing the game offers, driving the host's scenes with its typed commands.</summary>
+public class PlayTests
 {
     const string Menu = "UI/Main/MainMenu/", Versus = "UI/Main/VersusMenu/", Story = "UI/Main/StoryMenu/", Debug = "UI/Main/Debug/DebugPanel/";
     static readonly string[] ToVersus = { "wait 3", "click " + Menu + "Bar/Buttons/Versus" };
