@@ -77,11 +77,11 @@ public class BallControl : MonoBehaviour
 
 	private const int AngleMin = 10;
 
-	private AnimationCurve PitchX = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.01f, 0f), new Keyframe(0.02f, 0.15f), new Keyframe(0.06f, 0.3f));
+	private AnimationCurve PitchX = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.01f, 0f), new Keyframe(0.02f, BaseX), new Keyframe(0.06f, 0.3f));
 
-	private AnimationCurve PitchZ = new AnimationCurve(new Keyframe(0f, 3.2f), new Keyframe(0.05f, 4f), new Keyframe(0.15f, 8f));
+	private AnimationCurve PitchZ = new AnimationCurve(new Keyframe(0f, 3.2f), new Keyframe(0.05f, BaseZ), new Keyframe(0.15f, 8f));
 
-	private AnimationCurve PitchMotion = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.02f, 0.3f), new Keyframe(0.1f, 0.90000004f));
+	private AnimationCurve PitchMotion = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.02f, BaseMotion), new Keyframe(0.1f, BaseMotion * 3));
 
 	public bool canControl = true;
 
